@@ -27,11 +27,11 @@ public class KBpMzModTests : IDisposable
         host.Abort();
     }
 
-    void Login(string user = "ana")
+    void Login()
     {
         object dataOut;
         string error;
-        Assert.Equal(0, mod.ProgramLogin(new object[] { user }, out dataOut, out error));
+        Assert.Equal(0, mod.ProgramLogin(new object[] { "ana" }, out dataOut, out error));
     }
 
     void Restart()
