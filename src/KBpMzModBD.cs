@@ -35,9 +35,8 @@ namespace KBpMzModBD
         void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // A return of 1 is treated as a failed login and raised as a COM error; the 0 returned
-            // when ProgramLogin catches a connection or timeout error passes as success, so a
-            // failed reconnect only shows up when the retried call fails.
+            // A return of 1, also given when ProgramLogin catches a connection or timeout error,
+            // is treated as a failed login and raised as a COM error.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -282,8 +281,10 @@ namespace KBpMzModBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the previous one; every reconnect through
+            // The previous channel is aborted before it is replaced; every reconnect through
             // InicializaServer passes through here.
+            if (com != null)
+                ((System.ServiceModel.ICommunicationObject)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<KBpMzModBD.ServiceReference.IKBpMzModWCF>(valueA, valueB).Channel;
         }
         void OnChannelFaulted(object sender, EventArgs e)
@@ -308,18 +309,17 @@ namespace KBpMzModBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                // Connection and timeout failures are reported through the out values and a 0
-                // return instead of an exception, so InicializaServer cannot tell them from a
-                // successful login.
+                // Connection and timeout failures are reported through the out values and a 1
+                // return, as a failed login, instead of an exception.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -538,27 +538,18 @@ namespace KBpMzModBD
             {
                 throw new COMException(fee.Message);
             }
-            catch (System.ServiceModel.CommunicationException)
+            catch (System.ServiceModel.CommunicationException ex)
             {
+                // The channel is rebuilt for the next call, but the statement is not run again:
+                // it may have reached the server before the connection dropped.
                 InicializaServer();
-                // The input is cast again here because the variable from the try block is out of
-                // scope. After a reconnect the SQL runs a second time, so a statement that reached
-                // the server before the connection dropped may execute twice.
-                object[] ls_pDataIN = (object[])pDataIN;
-                object[] ls_pDataOUT;
-                int li_Retorno = com.EjecutarSQL(ls_pDataIN, out ls_pDataOUT, out pStError);
-                pDataOUT = ls_pDataOUT;
-                return li_Retorno;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                object[] ls_pDataIN = (object[])pDataIN;
-                object[] ls_pDataOUT;
-                int li_Retorno = com.EjecutarSQL(ls_pDataIN, out ls_pDataOUT, out pStError);
-                pDataOUT = ls_pDataOUT;
-                return li_Retorno;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

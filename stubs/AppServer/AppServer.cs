@@ -15,6 +15,9 @@ namespace AppServer
     {
         static readonly Dictionary<string, List<string>> Rows = new Dictionary<string, List<string>>();
         public static readonly List<string> Exits = new List<string>();
+        public static readonly List<string> Statements = new List<string>();
+        // Set by a test: the next statement runs, then its connection drops before the reply.
+        public static bool DropAfterStatement;
 
         string user;
         string company;
@@ -162,6 +165,13 @@ namespace AppServer
             {
                 pStError = "No statement given";
                 return 1;
+            }
+            lock (Statements)
+                Statements.Add(statement);
+            if (DropAfterStatement)
+            {
+                DropAfterStatement = false;
+                OperationContext.Current.Channel.Abort();
             }
             pDataOUT = new object[] { statement, company };
             return 0;

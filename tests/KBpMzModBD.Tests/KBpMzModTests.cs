@@ -151,9 +151,22 @@ public class KBpMzModTests : IDisposable
         Restart();
         Assert.Equal("kept", mod.AS_GetRecords("Reconnect", -1, out recsOut, 0, "", ref parameters, ref owner));
         Restart();
+        Assert.Throws<COMException>(() => mod.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
         Assert.Equal(0, mod.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
         // A new session: the company of the old one is gone.
         Assert.Equal(new object[] { "select 1", null }, (object[])dataOut);
+    }
+
+    [Fact]
+    public void SqlIsNotRunAgainWhenTheConnectionDropsAfterIt()
+    {
+        Login();
+        object dataOut;
+        string error;
+        AppServer.KBpMzModWCF.DropAfterStatement = true;
+        Assert.Throws<COMException>(() => mod.EjecutarSQL(new object[] { "insert once" }, out dataOut, out error));
+        Assert.Single(AppServer.KBpMzModWCF.Statements, "insert once");
+        Assert.Equal(0, mod.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
     }
 
     [Fact]
