@@ -1,6 +1,6 @@
 // Stand-in for the application server, which can't be had here: it hosts the IKBpMzModWCF service
-// and answers from what it is sent. Rows of providers and program exits are kept in memory for
-// the whole server; the user and the company are kept for each session.
+// and answers from what it is sent. Rows of providers, program exits and the statements run are
+// kept in memory for the whole server; the user and the company are kept for each session.
 using System;
 using System.Collections.Generic;
 using System.Linq;
