@@ -384,7 +384,7 @@ namespace KBpMzModBD
                 if (channel.State == System.ServiceModel.CommunicationState.Faulted)
                     channel.Abort();
                 else
-                    ((System.ServiceModel.ICommunicationObject)channel).Close();
+                    channel.Close();
             }
 
         }
