@@ -477,8 +477,7 @@ namespace KBpMzModBD
             try
             {
                 object[] ls_pDataIN = (object[])pDataIN;
-                int li_Retorno = this.com.GenerarRMT(ls_pDataIN);
-                return li_Retorno;
+                return this.com.GenerarRMT(ls_pDataIN);
             }
             catch (System.ServiceModel.FaultException fee)
             {
