@@ -95,9 +95,8 @@ namespace KBpMzModBD
                 Params = "";
 
             object[] ls_Params;
-            // The DBNull test can never be true here, because DBNull is not an object[]. Any
-            // scalar, including null, is wrapped in a one-element array.
-            if ((Params is System.Object[]) && !(Params is System.DBNull))
+            // Any scalar, including null, is wrapped in a one-element array.
+            if (Params is System.Object[])
                 ls_Params = (object[])Params;
             else
             {
