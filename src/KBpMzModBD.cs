@@ -42,14 +42,14 @@ namespace KBpMzModBD
         }
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object sal_pOwnerData;
+            object lo_Retorno;
             try
             {
-                sal_pOwnerData = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                lo_Retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result is returned to COM as DBNull.Value rather than a null reference.
-                if (sal_pOwnerData == null)
+                if (lo_Retorno == null)
                     return System.DBNull.Value;
-                return sal_pOwnerData;
+                return lo_Retorno;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -61,18 +61,18 @@ namespace KBpMzModBD
                 // again with the last login data, then repeat the call once. An exception from the
                 // retry is not caught here and reaches the COM caller as is.
                 InicializaServer();
-                sal_pOwnerData = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (sal_pOwnerData == null)
+                lo_Retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (lo_Retorno == null)
                     return System.DBNull.Value;
-                return sal_pOwnerData;
+                return lo_Retorno;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                sal_pOwnerData = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (sal_pOwnerData == null)
+                lo_Retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (lo_Retorno == null)
                     return System.DBNull.Value;
-                return sal_pOwnerData;
+                return lo_Retorno;
             }
             catch (Exception ex)
             {
@@ -84,7 +84,7 @@ namespace KBpMzModBD
 
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
         {
-            object sal_pOwnerData;
+            object lo_Retorno;
             if (CommandText == null)
                 CommandText = "";
 
@@ -106,11 +106,11 @@ namespace KBpMzModBD
 
             try
             {
-                sal_pOwnerData = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ls_Params, ref OwnerData);
+                lo_Retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ls_Params, ref OwnerData);
                 // The caller's Params is always reset to an empty string after a successful call,
                 // so any values the service wrote back into ls_Params are not returned through it.
                 Params = "";
-                return sal_pOwnerData;
+                return lo_Retorno;
             }
             catch (System.ServiceModel.FaultException fee)
             {
@@ -119,16 +119,16 @@ namespace KBpMzModBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                sal_pOwnerData = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ls_Params, ref OwnerData);
+                lo_Retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ls_Params, ref OwnerData);
                 Params = "";
-                return sal_pOwnerData;
+                return lo_Retorno;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                sal_pOwnerData = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ls_Params, ref OwnerData);
+                lo_Retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ls_Params, ref OwnerData);
                 Params = "";
-                return sal_pOwnerData;
+                return lo_Retorno;
             }
             catch (Exception ex)
             {
